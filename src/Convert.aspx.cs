@@ -34,7 +34,7 @@ namespace PdfConversion.Layouts.PdfConversion
             var list = SPContext.Current.Web.Lists[listGuid];
             var item = list.GetItemById(itemId);
 
-            if (!item.File.Exists)
+            if (item.File == null || !item.File.Exists)
             {
                 return;
             }
@@ -80,7 +80,7 @@ namespace PdfConversion.Layouts.PdfConversion
             response.Clear();
             response.Buffer = true;
             response.ContentType = contentType;
-            response.AddHeader("Content-Disposition", "attachment; filename=" + fileName);
+            response.AddHeader("Content-Disposition", "attachment; filename=\"" + fileName + "\"; filename*=UTF-8''" + Uri.EscapeDataString(fileName));
             response.ContentEncoding = Encoding.Default;
             response.BinaryWrite(data);
             response.Flush();
